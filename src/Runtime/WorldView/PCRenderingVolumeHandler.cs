@@ -1,0 +1,7 @@
+namespace PC.WorldView
+{
+	public static class PCRenderingVolumeHandler
+	{
+		public static bool DepthOfFieldEnabled = true;
+	}
+}
