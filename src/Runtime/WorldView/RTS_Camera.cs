@@ -8,7 +8,6 @@ namespace PC.WorldView
 
 		// From 0 to 1.
 		public float ZoomPosition { get; private set; }
-		public float TargetZoomPosition { get; private set; }
 
 		public Camera GetThisCamera => GetComponent<Camera>();
 
@@ -19,7 +18,7 @@ namespace PC.WorldView
 
 		public void SetTargetZoomPosition(float zoomPosition, bool smoothly)
 		{
-			TargetZoomPosition = zoomPosition;
+			// Easing over frames is not written: nothing here runs frames.
 			if (!smoothly)
 			{
 				ZoomPosition = zoomPosition;
