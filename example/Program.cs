@@ -14,7 +14,7 @@ using UnityEngine.UI;
 
 public static class Program
 {
-	public static PCGraphicSettingsController OpenSettings()
+	public static PCGraphicSettingsController OpenSettings(bool withFogOfWar = true)
 	{
 		SceneManager.LoadScene("PCGraphicSettings");
 
@@ -31,7 +31,10 @@ public static class Program
 		var sun = NewObject("Sun");
 		sun.AddComponent<Light>().shadows = LightShadows.Soft;
 		sun.AddComponent<PCSunLight>();
-		NewObject("Fog of War").AddComponent<PCFogOfWarVolumeController>();
+		if (withFogOfWar)
+		{
+			NewObject("Fog of War").AddComponent<PCFogOfWarVolumeController>();
+		}
 		var water = NewObject("Water");
 		water.AddComponent<PCWaterController>();
 		water.AddComponent<PlanarReflectionProbe>();

@@ -122,6 +122,14 @@ public class GraphicSettingsTests
 	}
 
 	[Fact]
+	public void OpenWithoutFogOfWarBuildsTheRestWithoutItsButton()
+	{
+		var children = Program.OpenSettings(false).transform.Cast<Transform>().ToList();
+		Assert.DoesNotContain(children, child => child.gameObject.activeInHierarchy && child.GetComponentInChildren<TextMeshProUGUI>().text.StartsWith("Fog of War"));
+		Assert.False(children[1].gameObject.activeInHierarchy);
+	}
+
+	[Fact]
 	public void PixelErrorAlternatesBetweenOneAndTwoHundredOnEveryTerrain()
 	{
 		Assert.Equal("Pixel error - 1", Label(Click("Pixel error")));

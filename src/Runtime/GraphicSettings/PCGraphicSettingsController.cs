@@ -246,6 +246,11 @@ namespace PC
 				UpdateTogglingButtonText(waterReflectionButton, "Water Reflections", GetWaterReflectionButtonStatus());
 			});
 			
+			if (!FogOfWar)
+			{
+				return;
+			}
+			
 			var fowButton = GetNewButton();
 			UpdateTogglingButtonText(fowButton, "Fog of War", FogOfWar.activeInHierarchy);
 			fowButton.onClick.AddListener(() =>
