@@ -193,7 +193,7 @@ namespace PC
 			CreateNewSectionHeader("Specific shaders:");
 			
 			var allWaterObjects = FindObjectsOfType<GameObject>().Where(go => go.name == "WaterUnderTerrain(Clone)").ToList();
-			string GetWaterButtonName()
+			string GetWaterButtonStatus()
 			{
 				var status = "Mixed";
 
@@ -210,12 +210,12 @@ namespace PC
 			}
 
 			var waterButton = GetNewButton();
-				UpdateTogglingButtonText(waterButton, "Water", GetWaterButtonName());
+				UpdateTogglingButtonText(waterButton, "Water", GetWaterButtonStatus());
 			waterButton.onClick.AddListener(() =>
 			{
 				var shouldBeActive = !allWaterObjects[0].activeInHierarchy;
 				allWaterObjects.ForEach(waterObject => waterObject.SetActive(shouldBeActive));
-				UpdateTogglingButtonText(waterButton, "Water", GetWaterButtonName());
+				UpdateTogglingButtonText(waterButton, "Water", GetWaterButtonStatus());
 			});
 			
 			var waterController = FindObjectOfType<PCWaterController>();
