@@ -219,13 +219,13 @@ namespace PC
 			});
 			
 			var waterController = FindObjectOfType<PCWaterController>();
-			var manReflectionProbe = waterController.GetComponent<PlanarReflectionProbe>();
+			var waterReflectionProbe = waterController.GetComponent<PlanarReflectionProbe>();
 			
 			string GetWaterReflectionButtonStatus()
 			{
 				var status = "Mixed";
 
-				if (manReflectionProbe.enabled)
+				if (waterReflectionProbe.enabled)
 				{
 					status = "ON";
 				}
@@ -241,8 +241,8 @@ namespace PC
 				UpdateTogglingButtonText(waterReflectionButton, "Water Reflections", GetWaterReflectionButtonStatus());
 			waterReflectionButton.onClick.AddListener(() =>
 			{
-				var shouldBeActive = !manReflectionProbe.enabled;
-				manReflectionProbe.enabled = shouldBeActive;
+				var shouldBeActive = !waterReflectionProbe.enabled;
+				waterReflectionProbe.enabled = shouldBeActive;
 				UpdateTogglingButtonText(waterReflectionButton, "Water Reflections", GetWaterReflectionButtonStatus());
 			});
 			
