@@ -43,10 +43,6 @@ namespace UnityEngine.Rendering.HighDefinition
 		LODBiasQualityLevel
 	}
 
-	public struct FrameSettings
-	{
-	}
-
 	public struct FrameSettingsOverrideMask
 	{
 		public BitArray128 mask;
@@ -64,7 +60,6 @@ namespace UnityEngine.Rendering.HighDefinition
 
 		public AntialiasingMode antialiasing;
 		public bool customRenderingSettings;
-		public FrameSettings renderingPathCustomFrameSettings;
 		public FrameSettingsOverrideMask renderingPathCustomFrameSettingsOverrideMask;
 	}
 

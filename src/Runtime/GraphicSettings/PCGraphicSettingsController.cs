@@ -55,7 +55,6 @@ namespace PC
 		{
 			var additionalCameraData = MainCamera.GetComponent<HDAdditionalCameraData>();
 			
-			var currentCustomFrameSettings = additionalCameraData.renderingPathCustomFrameSettings;
 			var currentCustomFrameSettingsMask = additionalCameraData.renderingPathCustomFrameSettingsOverrideMask;
 			
 			int antialiasingModesCount = System.Enum.GetNames(typeof(HDAdditionalCameraData.AntialiasingMode)).Length;
